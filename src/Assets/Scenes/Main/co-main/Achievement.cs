@@ -71,7 +71,7 @@ public class Achievement : MonoBehaviour {
     {
         if (!Data.PlayerAchievement[achievementId])
         {
-            if (achievementType == AchievementTypes.Wave)
+            if (achievementType == AchievementTypes.WaveClear)
             {
                 achievementUnlock = Data.PlayerWave[0] >= requestUnlock;
             }

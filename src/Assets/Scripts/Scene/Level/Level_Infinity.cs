@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnionAssets.FLE;
 
 public class Level_Infinity : Level
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PG;
 
 public class Level : MonoBehaviour
 {

@@ -1,0 +1,4 @@
+// Stand-in for Stan's Assets' GADBannerSize: the banner sizes the game asks for.
+public enum GADBannerSize {
+	BANNER,
+}
