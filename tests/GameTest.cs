@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +11,10 @@ using Xunit;
 // Each test starts from a clean engine, fresh static game data and its own PlayerPrefs file.
 public abstract class GameTest : IDisposable
 {
+	// Data's static fields as a first start finds them.
+	static readonly FieldInfo[] dataFields = Array.FindAll(typeof(Data).GetFields(BindingFlags.Public | BindingFlags.Static), f => !f.IsLiteral);
+	static readonly Dictionary<FieldInfo, object> firstData = dataFields.ToDictionary(f => f, f => f.GetValue(null));
+
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".prefs");
 	readonly StringWriter output = new StringWriter();
 	readonly TextWriter console = Console.Out;
@@ -15,7 +22,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
-		typeof(Data).TypeInitializer.Invoke(null, null);
+		foreach (FieldInfo field in dataFields) field.SetValue(null, firstData[field]);
 		Loop.Reset();
 		Console.SetOut(output);
 	}
@@ -29,6 +36,21 @@ public abstract class GameTest : IDisposable
 		int start = output.GetStringBuilder().Length;
 		foreach (string command in commands) Host.Execute(command);
 		return Output.Substring(start);
+	}
+
+	// First start through Load and Home to Main, as after the tutorial.
+	protected void StartAtMain()
+	{
+		Host.Start("Load");
+		Run("wait 6");
+		Data.PlayerTutorial = true;
+		Run("send Home StartGame", "wait 2");
+	}
+
+	// Taps the right control (an attack) until the level is done or the taps run out.
+	protected void TapUntil(Func<bool> done, int taps = 400)
+	{
+		for (int i = 0; i < taps && !done(); i++) Run("tap RightControl", "wait 0.2");
 	}
 
 	public void Dispose()
