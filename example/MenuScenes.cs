@@ -70,7 +70,11 @@ public static class MenuScenes
 		main.battleQuestDialog = Anim(root, "BattleQuests", false);
 		Entries<BattleQuest>(main.battleQuestDialog.transform, "Quest", Numbers(0, 3), (quest, i) => quest.battleQuestId = i);
 		main.achievementDialog = Anim(root, "Achievements", false);
-		Entries<Achievement>(main.achievementDialog.transform, "Achievement", Numbers(0, 6), (achievement, i) => achievement.achievementId = i);
+		Entries<Achievement>(main.achievementDialog.transform, "Achievement", Numbers(0, 6), (achievement, i) =>
+		{
+			achievement.achievementId = i;
+			achievement.descText = Text(achievement.transform, "descText", GameSettings.Achievements[i].description);
+		});
 
 		main.previewDialog = Anim(root, "Preview", false);
 		Blank.Fill(main.previewDialog.gameObject.AddComponent<PreviewDialog>());

@@ -38,6 +38,12 @@ public abstract class GameTest : IDisposable
 		return Output.Substring(start);
 	}
 
+	// Whether the named GEAnim is shown.
+	protected static bool Shown(string name)
+	{
+		return GameObject.Find(name).GetComponent<GEAnim>().Shown;
+	}
+
 	// First start through Load and Home to Main, as after the tutorial.
 	protected void StartAtMain()
 	{

@@ -266,7 +266,7 @@ public class Scene_Main : Scene {
         HideStageSelectDialog();
         HideInfinityDialog();
 
-        titleText.text = "SELECT MODE";
+        titleText.text = TITLESCENE = "SELECT MODE";
     }
     
     public void DailyRewardOpen()

@@ -87,7 +87,7 @@ public class InfinityDialog : MonoBehaviour {
     
     public void SelectStage()
     {
-        if(UnbiasedTime.Instance.Now().Date == Data.LoadTime("SavePointResetTime").Date)
+        if(UnbiasedTime.Instance.Now().Date >= Data.LoadTime("SavePointResetTime").Date)
         {
             Data.PlayerSavePoint = 0;
             Data.SavePlayer();

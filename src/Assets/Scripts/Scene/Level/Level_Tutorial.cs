@@ -171,7 +171,7 @@ public class Level_Tutorial : Level
 		if (!tracking)
 			return;
 		
-		if (action == tutorial [step].requireAction) 
+		if (action == tutorial [step].requireAction && !tutorial [step].killenemies) 
 		{
 			StartCoroutine(FinishStep ());
 		}
