@@ -189,9 +189,7 @@ public static class MenuScenes
 
 	static Transform Root(string name)
 	{
-		GameObject root = new GameObject(name);
-		root.SetActive(false);
-		return root.transform;
+		return Prefabs.Root(name).transform;
 	}
 
 	// Art the builder leaves unset becomes blank children, then the scene wakes up.
@@ -204,10 +202,8 @@ public static class MenuScenes
 	// Each child one step below the previous one, so the guide pointer's places differ.
 	static GameObject Child(Transform parent, string name, bool active = true)
 	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent;
+		GameObject child = Prefabs.Child(parent, name, active);
 		child.transform.localPosition = Vector3.down * (parent.childCount - 1);
-		child.SetActive(active);
 		return child;
 	}
 
@@ -230,11 +226,7 @@ public static class MenuScenes
 
 	static tk2dSpriteAnimator Animator(GameObject owner, params string[] clips)
 	{
-		tk2dSpriteAnimation library = owner.AddComponent<tk2dSpriteAnimation>();
-		library.clips = Array.ConvertAll(clips, clip => new tk2dSpriteAnimationClip { name = clip, loop = true });
-		tk2dSpriteAnimator animator = owner.AddComponent<tk2dSpriteAnimator>();
-		animator.Library = library;
-		return animator;
+		return Prefabs.Animator(owner, Prefabs.Library(owner.name + "Animation", clips));
 	}
 
 	// One entry per name (prefix + name), set up with its index, its art filled with blanks.
