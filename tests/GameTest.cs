@@ -44,12 +44,18 @@ public abstract class GameTest : IDisposable
 		return GameObject.Find(name).GetComponent<GEAnim>().Shown;
 	}
 
-	// First start through Load and Home to Main, as after the tutorial.
-	protected void StartAtMain()
+	// First start through Load to Home, the tutorial done.
+	protected void StartAtHome()
 	{
 		Host.Start("Load");
 		Run("wait 6");
 		Data.PlayerTutorial = true;
+	}
+
+	// On to Main, as after the tutorial.
+	protected void StartAtMain()
+	{
+		StartAtHome();
 		Run("send Home StartGame", "wait 2");
 	}
 

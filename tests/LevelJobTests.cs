@@ -26,9 +26,7 @@ public class LevelJobTests : GameTest
 	// At Home after the first start, the tutorial done; strong: one-hit kills and every hit blocked.
 	void AtHome(bool strong = false)
 	{
-		Host.Start("Load");
-		Run("wait 6");
-		Data.PlayerTutorial = true;
+		StartAtHome();
 		if (strong)
 		{
 			Data.PlayerStatus[0] = 400;
