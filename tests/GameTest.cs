@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
 		foreach (FieldInfo field in dataFields) field.SetValue(null, firstData[field]);
 		Loop.Reset();
+		UnityEngine.Random.seed = 5;
 		Console.SetOut(output);
 	}
 

@@ -6,11 +6,6 @@ using Xunit;
 // Jobs 4, 9, 11, 12, 13, 14 and 22: the levels, their controls, items and ads, through the host's scenes.
 public class LevelJobTests : GameTest
 {
-	public LevelJobTests()
-	{
-		UnityEngine.Random.seed = 5;
-	}
-
 	#region Helpers
 
 	static string Text(string name)
