@@ -175,13 +175,14 @@ namespace UnityEngine
 
 		static void Broadcast(string message)
 		{
-			foreach (MonoBehaviour b in SceneGraph.Live()) {
+			List<MonoBehaviour> live = SceneGraph.Live();
+			foreach (MonoBehaviour b in live) {
 				if (!b.started && b.live) {
 					b.started = true;
 					Messages.Call(b, "Start");
 				}
 			}
-			foreach (MonoBehaviour b in SceneGraph.Live()) {
+			foreach (MonoBehaviour b in live) {
 				if (b.live && b.started) Messages.Call(b, message);
 			}
 		}
