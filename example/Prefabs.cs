@@ -171,7 +171,7 @@ public static class Prefabs
 	}
 
 	// One mode: its fires (every skill without a fire of its own uses the skill fire) and how often it strikes.
-	static Enemy.Setting Mode(Fire attack, Fire bullet, Fire skill, float multiple, bool autoTransform)
+	public static Enemy.Setting Mode(Fire attack, Fire bullet, Fire skill, float multiple, bool autoTransform)
 	{
 		Enemy.Setting mode = new Enemy.Setting
 		{
