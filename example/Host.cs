@@ -163,6 +163,11 @@ public static class Host
 			{
 				Console.WriteLine(mesh.name + ": " + mesh.text);
 			}
+			Level level = root.GetComponentInChildren<Level>();
+			if (level != null)
+			{
+				Console.WriteLine("music: " + level.music.volume + ", sound: " + level.sound.volume);
+			}
 		}
 		Console.WriteLine("coins: " + Data.PlayerCoin + ", diamonds: " + Data.PlayerDiamond);
 	}

@@ -76,6 +76,8 @@ public static class LevelScenes
 		ui.frame = Prefabs.Add<GEAnim>(self, "frame");
 		Prefabs.Add<GEAnim>(ui.frame.transform, "frameBorder");
 		ui.panel = Prefabs.Add<GEAnim>(self, "panel");
+		ui.optionDialog = Prefabs.Add<GEAnim>(self, "optionDialog");
+		Blank.Fill(ui.optionDialog.gameObject.AddComponent<OptionDialog>());
 
 		Transform panel = ui.panel.transform;
 		tk2dUIItem special = Prefabs.Add<tk2dUIItem>(panel, "SpecialControl");
@@ -161,7 +163,7 @@ public static class LevelScenes
 		return new Level_Infinity.Waves { savePoint = savePoint, enemy = enemies, minNextSpawnTime = 1, maxNextSpwanTime = 2, waveTime = 30 };
 	}
 
-	// Guides for each control, the SP marker, and steps that finish by action; step 3 is the one shown while SP is short.
+	// Guides for each control, the SP marker, an opening step, then steps that finish by action; step 3 is the one shown while SP is short.
 	static void Tutorial()
 	{
 		Level_Tutorial level = Scene<Level_Tutorial>(tutorial =>
@@ -174,13 +176,15 @@ public static class LevelScenes
 		// After the blanks: a step without an enemy keeps none.
 		level.tutorial = new[]
 		{
+			Step("Welcome", "Learn to fight, one move at a time.", PlayerActions.Idle, 0, Guide.Non, Guide.Non),
 			Step("Attack", "Tap the right side to attack.", PlayerActions.Attack, 0, Guide.Non, Guide.Tap),
 			Step("Guard", "Hold the left side to guard.", PlayerActions.Guard, 0, Guide.Hold, Guide.Non),
-			Step("Energy Bullet", "Tap both sides together to fire an energy bullet.", PlayerActions.SkillFire, 50, Guide.Tap, Guide.Tap),
 			Step("Charge", "Hold the right side to charge your SP.", PlayerActions.Charge, 0, Guide.Non, Guide.Hold),
+			Step("Energy Bullet", "Tap both sides together to fire an energy bullet.", PlayerActions.SkillFire, 50, Guide.Tap, Guide.Tap),
 			Step("Ultimate", "Hold both sides, then release to unleash the ultimate.", PlayerActions.SkillUltimate, 100, Guide.Hold, Guide.Hold),
 			Step("Fight", "Defeat the enemy!", PlayerActions.Attack, 0, Guide.Non, Guide.Tap, Prefabs.EnemyMelee)
 		};
+		level.tutorial[0].duration = 2; // the opening step ends on its timer
 		Open(level);
 	}
 

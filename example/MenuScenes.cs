@@ -79,6 +79,7 @@ public static class MenuScenes
 		main.previewDialog = Anim(root, "Preview", false);
 		Blank.Fill(main.previewDialog.gameObject.AddComponent<PreviewDialog>());
 		main.optionDialog = Anim(root, "Option", false);
+		Blank.Fill(main.optionDialog.gameObject.AddComponent<OptionDialog>());
 		main.creditDialog = Anim(root, "Credit", false);
 
 		main.guidePointer = Add<GuidePointer>(root, "GuidePointer", false);
@@ -159,7 +160,7 @@ public static class MenuScenes
 
 		main.guides = new[]
 		{
-			Guide(shopButton, tabs, upgradesArea, 0, statuses[0].upgradeButton, Scene_Main.GuideAction.UpgradeStatus, 100),
+			Guide(shopButton, tabs, upgradesArea, 0, statuses[0].upgradeButton, Scene_Main.GuideAction.UpgradeStatus, 200),
 			Guide(shopButton, tabs, upgradesArea, 1, modes[0].unlockButton, Scene_Main.GuideAction.UnlockMode1, 500)
 		};
 	}

@@ -38,6 +38,10 @@ public class DataTests : GameTest
 		int hp = Data.CalculateMaxHp();
 		Data.PlayerEquipped[Data.GetEquippedId(EquipmentTypes.Armor)] = armor;
 		Assert.Equal(hp + Mathf.CeilToInt(hp * GameSettings.Equipments[armor].bonusHp / 100f), Data.CalculateMaxHp());
+
+		Data.PlayerStatus[0] = 2;
+		Data.PlayerStatus[1] = 1;
+		Assert.Equal(2, Data.CalculateStatusLevel());
 	}
 
 	[Fact]

@@ -71,17 +71,19 @@ public class LevelJobTests : GameTest
 	{
 		Host.Start("Load");
 		Run("wait 6", "send Home StartGame", "wait 3", "send Level StateControl", "wait 2");
+		Assert.Equal("Welcome", Text("messageTitle"));
+		Run("wait 7");
 		Assert.Equal("Attack", Text("messageTitle"));
-		Assert.Equal("Tutorial 0 / 5", Text("infoText"));
+		Assert.Equal("Tutorial 1 / 6", Text("infoText"));
 		Run("tap RightControl", "wait 5");
 		Assert.Equal("Guard", Text("messageTitle"));
 		Run("press LeftControl", "wait 0.5", "release LeftControl", "wait 5");
-		Assert.Equal("Energy Bullet", Text("messageTitle"));
-		Assert.Equal("Hold the right side to charge your SP.", Text("messageText"));
-		Run("press RightControl", "wait 1.5", "release RightControl", "wait 0.5", "press LeftControl", "press RightControl", "release RightControl", "release LeftControl", "wait 5");
 		Assert.Equal("Charge", Text("messageTitle"));
 		Run("press RightControl", "wait 0.5", "release RightControl", "wait 5");
+		Assert.Equal("Energy Bullet", Text("messageTitle"));
+		Run("press LeftControl", "press RightControl", "release RightControl", "release LeftControl", "wait 5");
 		Assert.Equal("Ultimate", Text("messageTitle"));
+		Assert.Equal("Hold the right side to charge your SP.", Text("messageText"));
 		Run("press RightControl", "wait 3", "release RightControl", "press LeftControl", "press RightControl", "wait 1", "release RightControl", "release LeftControl", "wait 5");
 		Assert.Equal("Fight", Text("messageTitle"));
 
@@ -197,6 +199,24 @@ public class LevelJobTests : GameTest
 		Run("tap CustomControl");
 		Assert.False(button.activeSelf);
 		Assert.Null(GameObject.Find("CustomControl"));
+	}
+
+	[Fact]
+	public void ATappedDashStrikeButtonCarriesThePlayerForwardAndItsFireHitsTheEnemy()
+	{
+		AtHome();
+		Play(GameMode.StoryMode, 1);
+		WaitUntil(() => Enemies().Any(e => e.transform.position.x < 200));
+		Enemy enemy = Enemies().Single();
+		Transform player = Level.Player.transform;
+		Level.Player.showCustomButton(CustomControlTypes.DashStrike, 10, true);
+		for (int i = 0; i < 10 && player.position.x == -250; i++)
+		{
+			Run("tap CustomControl", "wait 0.1");
+		}
+		Assert.True(player.position.x > -250);
+		Run("wait 0.5");
+		Assert.True(enemy.getHpRatio() < 1);
 	}
 
 	[Fact]

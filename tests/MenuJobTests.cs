@@ -85,7 +85,7 @@ public class MenuJobTests : GameTest
 	public void TheGuideWaitsForItsMoneyAndSkipsAModeAlreadyUnlocked()
 	{
 		StartAtMain();
-		Data.PlayerCoin = 50;
+		Data.PlayerCoin = 150;
 		ReloadMain();
 		GameObject pointer = Get<Scene_Main>("Main").guidePointer.gameObject;
 		Assert.False(pointer.activeSelf);
@@ -308,9 +308,6 @@ public class MenuJobTests : GameTest
 		StartAtMain();
 		int power = Data.CalculatePowerLevel();
 		Run("send DailyReward Claim", "send Main ShopDialogOpen", "wait 1", "send ItemHealPotion Buy", "tap TabEquipment", "send EquipArmor Buy", "tap TabUpgrades", "send UpgradeHealth Upgrade");
-		Data.VolumeMusic = 0.2f;
-		Data.VibrateEnabled = false;
-		Data.SaveOption();
 		int coins = Data.PlayerCoin;
 		int hp = Data.CalculateMaxHp();
 		Assert.True(hp > Data.CalculateMaxHp(false));
@@ -325,9 +322,29 @@ public class MenuJobTests : GameTest
 		Assert.Equal(2, Data.PlayerEquipped[Data.GetEquippedId(EquipmentTypes.Armor)]);
 		Assert.Equal(2, Data.PlayerStatus[1]);
 		Assert.Equal(1, Data.DailyReward);
-		Assert.Equal(0.2f, Data.VolumeMusic);
-		Assert.False(Data.VibrateEnabled);
 		Assert.Equal(hp, Data.CalculateMaxHp());
 		Assert.Equal(power, Data.CalculatePowerLevel());
+	}
+
+	[Fact]
+	public void TheOptionDialogSwitchesMusicSoundAndVibrateForTheLevelAndSavesThem()
+	{
+		StartAtMain();
+		Run("send Main DailyRewardClose", "send Main OptionDialogOpen", "wait 1", "send Option SwitchMusic", "send Option SwitchVibrate");
+		Assert.Equal("OFF", Get<tk2dTextMesh>("musicText").text);
+		Assert.Equal("ON", Get<tk2dTextMesh>("soundText").text);
+		Run("send Main OptionDialogClose", "wait 1", "send Main StoryMode", "wait 1", "send Stage1 Select", "wait 4", "send Level StateControl", "wait 1");
+		Level level = Get<Level>("Level");
+		Assert.Equal(0, level.music.volume);
+		Assert.Equal(1, level.sound.volume);
+
+		Run("key Escape", "wait 1", "send LevelUI ShowOptionDialog", "wait 1", "send optionDialog SwitchSound");
+		Assert.Equal(0, level.sound.volume);
+		Data.IsInit = false;
+		Host.Start("Load");
+		Run("wait 6");
+		Assert.Equal(0, Data.VolumeMusic);
+		Assert.Equal(0, Data.VolumeSound);
+		Assert.False(Data.VibrateEnabled);
 	}
 }

@@ -538,7 +538,7 @@ public static class Data {
     }
 
     public static int CalculateStatusLevel() {
-        return Mathf.CeilToInt((PlayerStatus[0] + PlayerStatus[1]) / 2);
+        return Mathf.CeilToInt((PlayerStatus[0] + PlayerStatus[1]) / 2f);
     }
 
     public static int CalculateDPT() {
