@@ -60,6 +60,21 @@ public abstract class GameTest : IDisposable
 		Run("send Home StartGame", "wait 2");
 	}
 
+	// A level through Load as the menu sends it there, then started.
+	protected void Play(GameMode mode, int stage = 0, int wave = 0)
+	{
+		Data.ModeSelect = mode;
+		Data.StageSelect = stage;
+		Data.WaveSelect = wave;
+		Application.LoadLevel("Load");
+		Run("wait 3", "send Level StateControl");
+	}
+
+	protected static Enemy[] Enemies()
+	{
+		return Level.EnemyParent.GetComponentsInChildren<Enemy>();
+	}
+
 	// Taps the right control (an attack) until the level is done or the taps run out.
 	protected void TapUntil(Func<bool> done, int taps = 400)
 	{

@@ -13,11 +13,6 @@ public class LevelJobTests : GameTest
 		return GameObject.Find(name).GetComponent<tk2dTextMesh>().text;
 	}
 
-	static Enemy[] Enemies()
-	{
-		return Level.EnemyParent.GetComponentsInChildren<Enemy>();
-	}
-
 	// At Home after the first start, the tutorial done; strong: one-hit kills and every hit blocked.
 	void AtHome(bool strong = false)
 	{
@@ -28,16 +23,6 @@ public class LevelJobTests : GameTest
 			Data.PlayerStatus[4] = 200;
 		}
 		Data.SavePlayer();
-	}
-
-	// A level through Load as the menu sends it there, then started.
-	void Play(GameMode mode, int stage = 0)
-	{
-		Data.ModeSelect = mode;
-		Data.StageSelect = stage;
-		Data.WaveSelect = 0;
-		Application.LoadLevel("Load");
-		Run("wait 3", "send Level StateControl");
 	}
 
 	// Attacks while an enemy stands within reach, else lets the player walk on.

@@ -74,12 +74,9 @@ public class StoryTests : GameTest
 		Enemy.Setting second = Prefabs.Mode(first.attackPrefab, first.energyBulletPrefab, first.meleeSkill1Prefab, 1.25f, true);
 		second.autoTransformHpRate = 25;
 		Prefabs.EnemyBoss.setting.Insert(1, second);
-		Data.PlayerStage = Data.StageSelect = 3;
-		Data.WaveSelect = 1;
-		Data.ModeSelect = GameMode.StoryMode;
-		Application.LoadLevel("Load");
-		Run("wait 3", "send Level StateControl", "wait 3");
-		Enemy boss = Level.EnemyParent.GetComponentInChildren<Enemy>();
+		Play(GameMode.StoryMode, 3, 1);
+		Run("wait 3");
+		Enemy boss = Enemies().Single();
 
 		boss.decreaseHp(100); // of 200
 		Run("wait 1");
@@ -96,7 +93,7 @@ public class StoryTests : GameTest
 		StartAtMain();
 		Blank.Set(Prefabs.EnemyMelee, "meleeAction", new[] { Enemy.MeleeActions.Escape });
 		Run("send Main StoryMode", "wait 1", "send Stage1 Select", "wait 4", "send Level StateControl", "press LeftControl", "wait 3");
-		Transform enemy = Level.EnemyParent.GetComponentInChildren<Enemy>().transform;
+		Transform enemy = Enemies().Single().transform;
 		Func<float> distance = () => enemy.position.x - Level.Player.transform.position.x;
 		for (int i = 0; i < 200 && distance() > 200; i++) Run("wait 0.05");
 		for (int i = 0; i < 200 && distance() < 600; i++) Run("wait 0.05");
@@ -110,7 +107,7 @@ public class StoryTests : GameTest
 	{
 		StartAtMain();
 		Run("send Main StoryMode", "wait 1", "send Stage1 Select", "wait 4", "send Level StateControl");
-		Enemy[] enemies = Level.EnemyParent.GetComponentsInChildren<Enemy>();
+		Enemy[] enemies = Enemies();
 		for (int i = 0; i < 300 && Player.GetHp() == Level.Player.MaxHp; i++) Run("wait 0.1");
 		Level.Player.showCustomButton(CustomControlTypes.SolarFlare, 10, true);
 		for (int i = 0; i < 10 && !Player.SolarFlare(); i++) Run("tap CustomControl", "wait 0.2");
