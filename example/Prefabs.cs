@@ -211,6 +211,7 @@ public static class Prefabs
 		fire.damageHit = hits;
 		fire.isPierceAttack = pierce;
 		fire.knockbackRange = 20 * level;
+		fire.superCriticalRate = 10;
 		fire.hitExp = fire.criticalExp = fire.superCriticalExp = Exp;
 		fire.damagePopup = DamagePopup;
 		return Prefab(name, fire);
