@@ -149,6 +149,9 @@ public static class MenuScenes
 			skill.upgradeId = i;
 			skill.requestStageClear = i == 3;
 			skill.requestStageLv = 2;
+			skill.requestUpgrade = i == 2;
+			skill.requestUpgradeId = 1;
+			skill.requestUpgradeLv = 2;
 		});
 		UpgradeMode[] modes = Entries<UpgradeMode>(pages[3], "UpgradeMode", Numbers(1, 4), (mode, i) =>
 		{

@@ -362,6 +362,7 @@ public class LevelJobTests : GameTest
 		{
 			Data.PlayerBoosts[i] = true;
 		}
+		Data.PlayerMode[1] = 1;
 		Data.SavePlayer();
 		// The first day's boss keeps the default power of 2000 and beats a new player fast.
 		Play(GameMode.DailyBattleMode);
@@ -370,9 +371,25 @@ public class LevelJobTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("PlayerBoosts_0") + PlayerPrefs.GetInt("PlayerBoosts_1") + PlayerPrefs.GetInt("PlayerBoosts_2"));
 		Assert.NotNull(GameObject.Find("reviveIcon"));
 
+		// A stunning hit kills the player in its first transformed mode, which has its own animations.
+		Player player = Level.Player;
+		tk2dSpriteAnimator animator = player.GetComponent<tk2dSpriteAnimator>();
+		player.setting[1].animLib = UnityEngine.Object.Instantiate(player.setting[0].animLib);
+		player.sp = 300;
+		Run("wait 1");
+		Assert.Same(player.setting[1].animLib, animator.Library);
+		Fire hit = ((GameObject)Resources.Load("EnemySkill")).GetComponent<Fire>().Spawn(Level.FireParent, player.transform.position, Quaternion.identity);
+		hit.damage = 100000;
+		hit.isIgnoreDodge = hit.isIgnoreGuard = true;
+		hit.launch(1);
 		WaitUntil(() => !Player.IsAlive);
 		WaitUntil(() => Player.IsAlive, 6);
 		Assert.Equal(Level.Player.MaxHp, Player.GetHp());
+		// Revived: the first mode's animations, and no stun left over from before the death.
+		Assert.Same(player.setting[0].animLib, animator.Library);
+		Run("press RightControl", "wait 0.5");
+		Assert.True(player.sp > 0);
+		Run("release RightControl");
 		Assert.Equal(0, PlayerPrefs.GetInt("PlayerBoosts_3"));
 		Assert.Null(GameObject.Find("reviveIcon"));
 

@@ -243,6 +243,13 @@ public class MenuJobTests : GameTest
 		Run("send UpgradeMode1 Upgrade", "send UpgradeMode2 Upgrade", "send UpgradeSkill3 Upgrade");
 		Assert.Equal(1, Data.PlayerMode[2]);
 		Assert.Equal(2, Data.PlayerSkill[3]);
+
+		// Spirit Bomb asks for Ultimate at Lv2: a skill's level, not a mode's.
+		UpgradeSkill bomb = Get<UpgradeSkill>("UpgradeSkill2");
+		Assert.Equal("Request Ultimate Lv2", bomb.descText.text);
+		Run("send UpgradeSkill1 Upgrade", "send UpgradeSkill2 Upgrade");
+		Assert.Equal(2, Data.PlayerSkill[2]);
+		Assert.Equal("Lv.2 - " + Data.ConvertSkill(2), bomb.descText.text);
 	}
 
 	[Fact]

@@ -1337,6 +1337,7 @@ public class Enemy : MonoBehaviour {
 	protected void AutoTransformMode () {
 		if(animationWait) return;
 		if (isDelayed(actionDelayTime)) return;
+		if (IsInvoking("TransformMode")) return; // one transform at a time.
 		transformModeDelayTime = 0; // reset assuring no delay occur.
 		Invoke("TransformMode", 0.1f);
 	}

@@ -68,7 +68,7 @@ public class UpgradeShop : MonoBehaviour
 	protected bool isRequestUpgrade ()
 	{
 		if (requestUpgrade) {
-			if (Data.PlayerMode [requestUpgradeId] < requestUpgradeLv) {
+			if ((this is UpgradeSkill ? Data.PlayerSkill : Data.PlayerMode) [requestUpgradeId] < requestUpgradeLv) {
 				return true;
 			}
 		}

@@ -298,6 +298,7 @@ public class Player : MonoBehaviour
         isStun = false;
         isBarrier = false;
         mode = 0;
+        animator.Library = setting[mode].animLib;
         atkBonus = 0;
         actionDelayTime = 0f;
         moveDelayTime = 0f;
@@ -670,13 +671,14 @@ public class Player : MonoBehaviour
         float cd = duration;
         float volume = audio.volume;
 
-        while (cd > 0f)
+        while (cd > 0f && !isCharge)
         {
             audio.volume = volume * (cd / duration);
             cd -= Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
-        stopAudioSound();
+        if (!isCharge)
+            stopAudioSound();
     }
 
     void playEffect(ParticleSystem effect)
@@ -1368,7 +1370,7 @@ public class Player : MonoBehaviour
                 if (hp <= 0)
                 {
                     Die(fire.direction);
-                    break;
+                    yield break;
                 }
                 else
                 {
