@@ -693,7 +693,7 @@ public class Enemy : MonoBehaviour {
 
 	// check if the transform mode hp require has met the hp ratio.
 	protected bool CheckAutoTransform () {
-		float hpRate = ((float)hp / (float)MaxHp) * 100;
+		float hpRate = ((float)hp / MaxHp) * 100;
 		return (hpRate <= setting[mode].autoTransformHpRate && setting[mode].autoTransform)? true : false;
 	}
 
@@ -909,7 +909,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void AttackCompleted () {
-		Fire fire	= setting[mode].attackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].attackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage	= Mathf.CeilToInt(atk * setting[mode].attackMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple;
 		fire.criticalRate 	= setting[mode].criticalRate;
@@ -934,7 +934,7 @@ public class Enemy : MonoBehaviour {
 			playSound(attackSound);
 			yield return new WaitForSeconds(setting[mode].continuiusAttackAnime);
 			
-			Fire fire	= setting[mode].attackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+			Fire fire	= setting[mode].attackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 			fire.damage 	= Mathf.CeilToInt(atk * setting[mode].continuiusAttackMultiple);
 			fire.criticalMultiple = setting[mode].criticalMultiple;
 			fire.criticalRate 	= setting[mode].criticalRate;
@@ -967,7 +967,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void EnergyBulletCompleted () {
-		Fire fire	= setting[mode].energyBulletPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].energyBulletPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage	= Mathf.CeilToInt(atk * setting[mode].energyBulletMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple;
 		fire.criticalRate 	= setting[mode].criticalRate;
@@ -994,7 +994,7 @@ public class Enemy : MonoBehaviour {
 			playSound(energyBulletSound);
 			yield return new WaitForSeconds(setting[mode].continuiusEnergyBulletAnime);
 			
-			Fire fire	= setting[mode].energyBulletPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+			Fire fire	= setting[mode].energyBulletPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 			fire.damage	= Mathf.CeilToInt(atk * setting[mode].continuiusEnergyBulletMultiple);
 			fire.criticalMultiple 	= setting[mode].criticalMultiple;
 			fire.criticalRate 	= setting[mode].criticalRate;
@@ -1029,7 +1029,7 @@ public class Enemy : MonoBehaviour {
 		playSound(attackSound);
 		yield return new WaitForSeconds(setting[mode].behindAttackAnime);
 		
-		Fire fire	= setting[mode].behindAttackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].behindAttackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].behindAttackMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple + setting[mode].behindAttackCriMultipleBonus;
 		fire.criticalRate 	= setting[mode].criticalRate + setting[mode].behindAttackCriRateBonus;
@@ -1069,7 +1069,7 @@ public class Enemy : MonoBehaviour {
 		playSound(attackSound);
 		yield return new WaitForSeconds(setting[mode].blinkAttackAnime);
 		
-		Fire fire	= setting[mode].blinkAttackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].blinkAttackPrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].blinkAttackMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple + setting[mode].blinkAttackCriMultipleBonus;
 		fire.criticalRate 	= setting[mode].criticalRate + setting[mode].blinkAttackCriRateBonus;
@@ -1100,7 +1100,7 @@ public class Enemy : MonoBehaviour {
 		playSound(strikeSound);
 		yield return new WaitForSeconds(setting[mode].knockedStrikeAnime);
 		
-		Fire fire	= setting[mode].knockedStrikePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].knockedStrikePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].knockedStrikeMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple + setting[mode].knockedStrikeCriMultipleBonus;
 		fire.criticalRate = 100;
@@ -1131,7 +1131,7 @@ public class Enemy : MonoBehaviour {
 		playSound(strikeSound);
 		yield return new WaitForSeconds(setting[mode].blinkStrikeAnime);
 		
-		Fire fire	= setting[mode].blinkStrikePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].blinkStrikePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].blinkStrikeMultiple);
 		fire.criticalMultiple 	= setting[mode].criticalMultiple + setting[mode].blinkStrikeCriMultipleBonus;
 		fire.criticalRate = 100;
@@ -1159,7 +1159,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void MeleeSkill1Completed () {
-		Fire fire	= setting[mode].meleeSkill1Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].meleeSkill1Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].meleeSkill1Multiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);
@@ -1181,7 +1181,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void MeleeSkill2Completed () {
-		Fire fire	= setting[mode].meleeSkill2Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].meleeSkill2Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].meleeSkill2Multiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);
@@ -1203,7 +1203,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void MeleeUltimateCompleted () {
-		Fire fire	= setting[mode].meleeUltimatePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].meleeUltimatePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].meleeUltimateMultiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);
@@ -1227,7 +1227,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void RangedSkill1Completed () {
-		Fire fire	= setting[mode].rangedSkill1Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].rangedSkill1Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].rangedSkill1Multiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);
@@ -1249,7 +1249,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void RangedSkill2Completed () {
-		Fire fire	= setting[mode].rangedSkill2Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].rangedSkill2Prefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].rangedSkill2Multiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);
@@ -1271,7 +1271,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	protected virtual void RangedUltimateCompleted () {
-		Fire fire	= setting[mode].rangedUltimatePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation) as Fire;
+		Fire fire	= setting[mode].rangedUltimatePrefab.Spawn(Level.FireParent, attackPoint.position, attackPoint.rotation);
 		fire.damage = Mathf.CeilToInt(atk * setting[mode].rangedUltimateMultiple);
 		fire.criticalRate = 0;
 		fire.launch(direction, 0);

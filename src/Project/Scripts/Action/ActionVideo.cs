@@ -75,7 +75,7 @@ public class ActionVideo : MonoBehaviour
 		rewardLv = Data.CalculateStatusLevel ();
 		rewardAmount = baseRewardAmount;
 		for (int i = 1; i <= rewardLv; i++) {
-			rewardAmount += Mathf.CeilToInt ((float)rewardAmount * multipleRewrardAmount);
+			rewardAmount += Mathf.CeilToInt (rewardAmount * multipleRewrardAmount);
 		}
 		rewardText.text = Data.ConvertNumber (rewardAmount, true);
 

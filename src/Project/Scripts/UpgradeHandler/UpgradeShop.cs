@@ -91,7 +91,7 @@ public class UpgradeShop : MonoBehaviour
 	{
 		upgradePrice = baseUpgradePrice;
 		for (int i = 1; i <= upgradeLv; i++) {
-			upgradePrice += Mathf.CeilToInt ((float)upgradePrice * multipleUpgradePrice);
+			upgradePrice += Mathf.CeilToInt (upgradePrice * multipleUpgradePrice);
 		}
 		priceText.text = isMaxLv () ? "Lv Max" : Data.ConvertNumber (upgradePrice, true);
 	}
@@ -180,16 +180,16 @@ public class UpgradeShop : MonoBehaviour
 		for (int i = 1; i <= maxUpgradeLv; i++) {	
 			baseAtk = Data.CalculateAttack (false, i);
 			baseHp = Data.CalculateMaxHp (false, i);
-			price += Mathf.CeilToInt ((float)price * multipleUpgradePrice);
-			vdoReward += Mathf.CeilToInt ((float)vdoReward * 0.025f);
-			battleReward += Mathf.CeilToInt ((float)battleReward * 0.03f);
-			tournamentReward += Mathf.CeilToInt ((float)tournamentReward * 0.03f);
+			price += Mathf.CeilToInt (price * multipleUpgradePrice);
+			vdoReward += Mathf.CeilToInt (vdoReward * 0.025f);
+			battleReward += Mathf.CeilToInt (battleReward * 0.03f);
+			tournamentReward += Mathf.CeilToInt (tournamentReward * 0.03f);
 			sumPrice += price;
 			Debug.Log ("Lv." + i + " / Price = " + price.ToString ("n0") +
 			" / All Price = " + sumPrice.ToString ("n0") +
 			" / MHP +" + (baseHp - basehp).ToString ("n0") + " = " + baseHp.ToString ("n0") +
 			" / Atk +" + (baseAtk - baseatk).ToString ("n0") + " = " + baseAtk.ToString ("n0") + 
-			" / Rate " + ((float)baseAtk / (float)baseHp * 100).ToString ("n2") + "%" +
+			" / Rate " + ((float)baseAtk / baseHp * 100).ToString ("n2") + "%" +
 			" / Vdo Reward " + vdoReward.ToString("n0") + 
 			" / Battle Reward " + battleReward.ToString("n0") +
 			" / Tournament Reward " + tournamentReward.ToString("n0"));

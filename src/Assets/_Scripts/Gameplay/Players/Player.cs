@@ -563,7 +563,7 @@ public class Player : MonoBehaviour
     #region __Other
     public float getHpRatio()
     {
-        return (float)hp / (float)MaxHp;
+        return (float)hp / MaxHp;
     }
 
     public float getSpRatio()
@@ -913,7 +913,7 @@ public class Player : MonoBehaviour
 
     void AttackCompleted()
     {
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].attackPrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].attackPrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.criticalRate = criRate;
         fire.criticalMultiple = criDmg;
@@ -938,7 +938,7 @@ public class Player : MonoBehaviour
 
     void SkillFireCompleted()
     {
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].firePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].firePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = (13 + Data.PlayerSkill[0]) * 10;
         fire.criticalRate = 0;
@@ -965,7 +965,7 @@ public class Player : MonoBehaviour
 
     void SkillSpiritBombCompleted()
     {
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].spiritbombPrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].spiritbombPrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = ((25 + Data.PlayerSkill[2] * 2) / 50f) * 100;
         fire.criticalRate = 0;
@@ -1011,7 +1011,7 @@ public class Player : MonoBehaviour
 
     void SkillUltimateCompleted()
     {
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].ultimatePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].ultimatePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = ((15 + Data.PlayerSkill[1]) / 20f) * 100;
         fire.criticalRate = 0;
@@ -1055,7 +1055,7 @@ public class Player : MonoBehaviour
         showEffect(auraEffect);
         yield return new WaitForSeconds(setting[mode].blinkStrikeAnime);
 
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].blinkStrikePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].blinkStrikePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = (31 + Data.PlayerSkill[3]) * 10;
         fire.criticalRate = 0;
@@ -1088,7 +1088,7 @@ public class Player : MonoBehaviour
 
     void SkillSuperFireCompleted()
     {
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].superFirePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].superFirePrefab, Level.FireParent, attackPoint.position, attackPoint.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = (125 + Data.PlayerSkill[0]) * 10;
         fire.criticalRate = 0;
@@ -1118,7 +1118,7 @@ public class Player : MonoBehaviour
         hideEffect(setting[mode].effect);
         yield return new WaitForSeconds(setting[mode].dashStrikeAnime);
 
-        var fire = (Fire)PoolExtensions.Spawn(setting[mode].dashStrikePrefab, transform, transform.position, transform.rotation);
+        var fire = PoolExtensions.Spawn(setting[mode].dashStrikePrefab, transform, transform.position, transform.rotation);
         fire.damage = Mathf.CeilToInt((atk + atkBonus) * GameSettings.PlayerMode[mode].multiple[Data.PlayerMode[mode]]);
         fire.damageRate = (50 + Data.PlayerSkill[3]) * 10;
         fire.criticalRate = 0;

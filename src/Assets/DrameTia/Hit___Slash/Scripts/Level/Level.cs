@@ -84,7 +84,7 @@ public class Level : MonoBehaviour
 		ultimate = 0;
 		score = 0;
 		
-		player = player.Spawn(transform, Vector3.left * 250 , Quaternion.identity) as Player;
+		player = player.Spawn(transform, Vector3.left * 250 , Quaternion.identity);
 		player.gameObject.SetActive(false);
 		
 		leftControl.OnDown += OnLeftControlDown;
