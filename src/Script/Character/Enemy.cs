@@ -671,13 +671,11 @@ public class Enemy : MonoBehaviour {
 					}
 				} else if (dropItem[i].type == DropType.Coin) {
 					if (dropItem[i].coinPrefab != null) {
-						int value = dropItem[i].coinValue;
-						dropItem[i].coinPrefab.Spawn(Level.ItemParent, transform.position, transform.rotation).launchCoin(value);
+						dropItem[i].coinPrefab.Spawn(Level.ItemParent, transform.position, transform.rotation).launchCoin(dropItem[i].coinValue);
 					}
 				} else if (dropItem[i].type == DropType.Diamond) {
 				if (dropItem[i].diamondPrefab != null) {
-						int value = dropItem[i].diamondValue;
-						dropItem[i].diamondPrefab.Spawn(Level.ItemParent, transform.position, transform.rotation).launchDiamond(value);
+						dropItem[i].diamondPrefab.Spawn(Level.ItemParent, transform.position, transform.rotation).launchDiamond(dropItem[i].diamondValue);
 					}
 				}
 			}
