@@ -149,9 +149,9 @@ public class Level_Story : Level
 	{
 		base.CalculateBonusScore();
 
-		int usedHour = Mathf.CeilToInt(Time.timeSinceLevelLoad - startTime);
-		int compareHour = (720 - usedHour) * 10;
-		score += compareHour;
+		int usedTime = Mathf.CeilToInt(Time.timeSinceLevelLoad - startTime);
+		int timeBonus = (720 - usedTime) * 10;
+		score += timeBonus;
 	}
 
 	protected void enemySpawn()
