@@ -169,10 +169,10 @@ public class UpgradeShop : MonoBehaviour
 	{
 		int price = baseUpgradePrice;
 		int sumPrice = 0;
-		int baseatk = GameSettings.PlayerBaseAtk;
-		int baseAtk = baseatk;
-		int basehp = GameSettings.PlayerBaseHp;
-		int baseHp = basehp;
+		int lastAtk = GameSettings.PlayerBaseAtk;
+		int baseAtk = lastAtk;
+		int lastHp = GameSettings.PlayerBaseHp;
+		int baseHp = lastHp;
 		int vdoReward = 118;
 		int battleReward = 234;
 		int tournamentReward = 470;
@@ -187,14 +187,14 @@ public class UpgradeShop : MonoBehaviour
 			sumPrice += price;
 			Debug.Log ("Lv." + i + " / Price = " + price.ToString ("n0") +
 			" / All Price = " + sumPrice.ToString ("n0") +
-			" / MHP +" + (baseHp - basehp).ToString ("n0") + " = " + baseHp.ToString ("n0") +
-			" / Atk +" + (baseAtk - baseatk).ToString ("n0") + " = " + baseAtk.ToString ("n0") + 
+			" / MHP +" + (baseHp - lastHp).ToString ("n0") + " = " + baseHp.ToString ("n0") +
+			" / Atk +" + (baseAtk - lastAtk).ToString ("n0") + " = " + baseAtk.ToString ("n0") + 
 			" / Rate " + ((float)baseAtk / baseHp * 100).ToString ("n2") + "%" +
 			" / Vdo Reward " + vdoReward.ToString("n0") + 
 			" / Battle Reward " + battleReward.ToString("n0") +
 			" / Tournament Reward " + tournamentReward.ToString("n0"));
-			baseatk = baseAtk;
-			basehp = baseHp;
+			lastAtk = baseAtk;
+			lastHp = baseHp;
 		}
 	}
 }
