@@ -88,7 +88,7 @@ public class Scene_Main : Scene {
 
     bool guideActive;
     int guideIndex;
-    string TITLESCENE = "SELECT MODE";
+    string sceneTitle = "SELECT MODE";
        
     protected override void InitScene()
     {
@@ -224,7 +224,7 @@ public class Scene_Main : Scene {
 
     public void StoryMode()
     {
-        TITLESCENE = "STORY MODE";
+        sceneTitle = "STORY MODE";
 
         Data.ModeSelect = GameMode.StoryMode;
         if (mainActive)
@@ -237,12 +237,12 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowStageSelectDialog", 0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     public void InfinityMode()
     {
-        TITLESCENE = "INFINITY MODE";
+        sceneTitle = "INFINITY MODE";
 
         Data.ModeSelect = GameMode.InfinityMode;
         if (mainActive)
@@ -255,7 +255,7 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowInfinityDialog", 0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }    
 
     public void MainMenu()
@@ -266,7 +266,7 @@ public class Scene_Main : Scene {
         HideStageSelectDialog();
         HideInfinityDialog();
 
-        titleText.text = TITLESCENE = "SELECT MODE";
+        titleText.text = sceneTitle = "SELECT MODE";
     }
     
     public void DailyRewardOpen()
@@ -307,7 +307,7 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowMainDialog",0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
     
     public void FreeCoinDialogOpen()
@@ -335,7 +335,7 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowMainDialog", 0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     public void FreeCoinDialogSwitch()
@@ -374,7 +374,7 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowMainDialog", 0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     public void AchievementDialogOpen()
@@ -402,7 +402,7 @@ public class Scene_Main : Scene {
         ShowSubMenu();
         Invoke("ShowMainDialog", 0.5f);
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     public void PreviewDialogOpen()
@@ -448,7 +448,7 @@ public class Scene_Main : Scene {
         creditDialog.MoveOut(eGUIMove.SelfAndChildren);
         ShowMainMenu();
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     public void OptionDialogOpen()
@@ -470,7 +470,7 @@ public class Scene_Main : Scene {
         optionDialog.MoveOut(eGUIMove.SelfAndChildren);
         ShowMainMenu();
 
-        titleText.text = TITLESCENE;
+        titleText.text = sceneTitle;
     }
 
     /******************** Local Function ********************/
